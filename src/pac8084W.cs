@@ -35,10 +35,10 @@ namespace pac8084WNet
         }
         static private String AscArr2Str(Byte[] b)
         {
-            // Converts the ASCII bytes to UTF-16 and then decodes only b.Length bytes of the
-            // result, which is two bytes per character, so about the first half of the characters
-            // come back; any bytes past the driver's terminator are included as they stand.
-            return System.Text.UnicodeEncoding.Unicode.GetString(System.Text.Encoding.Convert(Encoding.ASCII, System.Text.UnicodeEncoding.Unicode, b), 0, b.Length);
+            // Converts the ASCII bytes to UTF-16, two bytes per character, and decodes all
+            // b.Length * 2 bytes of the result; any bytes past the driver's terminator are included
+            // as they stand.
+            return System.Text.UnicodeEncoding.Unicode.GetString(System.Text.Encoding.Convert(Encoding.ASCII, System.Text.UnicodeEncoding.Unicode, b), 0, b.Length * 2);
         }
         static public String Arr2Str(Byte[] buffer)
         {
@@ -211,13 +211,14 @@ namespace pac8084WNet
             return ret;
         }
         /// <summary>
-        /// The native function returns an Int16 status that is ignored here.
+        /// Returns the native Int16 status, as the other readers do.
         /// </summary>
-        static public void GetEdgeMode(Int32 Slot, Int32 Channel, ref short Mode)
+        static public short GetEdgeMode(Int32 Slot, Int32 Channel, ref short Mode)
         {
             Int32 pMode=0;
-            LANNOTRA.pac_i8084W_GetEdgeDetectMode(Slot, Channel, ref pMode);
+            short ret= LANNOTRA.pac_i8084W_GetEdgeDetectMode(Slot, Channel, ref pMode);
             Mode = (short)(pMode & 0xFFFF);
+            return ret;
         }
         /// <summary>
         /// The short mode widens to Int32 to match the native EdgeMode parameter; negative values

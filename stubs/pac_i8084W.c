@@ -40,7 +40,7 @@ int16_t pac_i8084W_GetFirmwareVersion(int32_t slot, int16_t *firmware)
 
 void pac_i8084W_GetLibDate(uint8_t *libDate)
 {
-    strncpy((char *)libDate, __DATE__, 31);
+    strncpy((char *)libDate, __DATE__ " " __TIME__, 31);
     libDate[31] = 0;
 }
 

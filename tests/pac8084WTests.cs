@@ -21,6 +21,7 @@ namespace pac8084WNet.Tests
             Assert.True(pac8084W.LibVersion() > 0);
             DateTime built = File.GetLastWriteTime(Path.Combine(AppContext.BaseDirectory, "pac_i8084W.dll.so"));
             Assert.StartsWith(String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:MMM} {1,2} {0:yyyy}", built, built.Day), pac8084W.LibDate());
+            Assert.Matches(@" \d\d:\d\d:\d\d\0*$", pac8084W.LibDate());
             Int16 firmware = 0;
             Assert.Equal(0, pac8084W.FirmwareVersion(0, ref firmware));
             Assert.Equal(pac8084W.LibVersion(), firmware);
@@ -151,8 +152,9 @@ namespace pac8084WNet.Tests
         {
             short mode = 0;
             pac8084W.SetEdgeMode(5, 3, 2);
-            pac8084W.GetEdgeMode(5, 3, ref mode);
+            Assert.Equal(0, pac8084W.GetEdgeMode(5, 3, ref mode));
             Assert.Equal(2, mode);
+            Assert.True(pac8084W.GetEdgeMode(8, 0, ref mode) < 0);
         }
 
         [Fact]
