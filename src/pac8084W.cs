@@ -115,9 +115,9 @@ namespace pac8084WNet
         }
         static public short ReadABPhase(Int32 Slot, Int32 Channel, ref Int32 Cnt32U, ref short Overflow)
         {
-            Int32 OverFlow=0;
-            short ret = LANNOTRA.pac_i8084W_ReadCntABPhase(Slot, Channel, ref Cnt32U, ref OverFlow);
-            Overflow = (short)(OverFlow & 0xFFFF);
+            Int32 pOverFlow=0;
+            short ret = LANNOTRA.pac_i8084W_ReadCntABPhase(Slot, Channel, ref Cnt32U, ref pOverFlow);
+            Overflow = (short)(pOverFlow & 0xFFFF);
             return ret;
         }
         static public void ClrCnt(Int32 Slot, Int32 Channel)
